@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Ld31
+{
+	public class Root : MonoBehaviour
+	{
+		protected Game Game;
+
+		protected virtual void Awake()
+		{
+			Game = GameObject.Find("Game").GetComponent<Game>();
+			if(Game == null)
+			{
+				Debug.LogError("Game not found");
+			}
+		}
+		public Root()
+		{
+		}
+	}
+
+}

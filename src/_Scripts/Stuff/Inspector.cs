@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Ld31 {
+	public class Inspector : Root {
+
+		public MapData target;
+
+		void Start () {
+
+		}
+
+		void Update () {
+
+		}
+
+	}
+}
