@@ -56,7 +56,7 @@ namespace Ld31.Host
 
         void Frames(int count)
         {
-            for (int i = 0; i < count && !Application.quitRequested; i++) Engine.Frame(FrameTime);
+            for (int i = 0; i < count; i++) Engine.Frame(FrameTime);
         }
 
         void MoveMouse(Vector3 position)

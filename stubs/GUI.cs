@@ -40,9 +40,9 @@ namespace UnityEngine
         // GUI points count y from the top.
         static bool IsUnderMouse(Rect rect) { return rect.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y)); }
 
-        static bool Draw(string kind, Rect rect, GUIContent content, bool on = false)
+        static bool Draw(string kind, Rect rect, GUIContent content)
         {
-            drawn.Add(new Control { kind = kind, rect = rect, content = content, on = on });
+            drawn.Add(new Control { kind = kind, rect = rect, content = content });
             if (!string.IsNullOrEmpty(content.tooltip) && IsUnderMouse(rect)) tooltip = content.tooltip;
             return Input.GetMouseButtonUp(0) && IsUnderMouse(rect);
         }
@@ -62,9 +62,9 @@ namespace UnityEngine
 
         public static bool Toggle(Rect position, bool value, GUIContent content)
         {
-            var clicked = Draw("Toggle", position, content, value);
-            if (clicked) drawn[drawn.Count - 1].on = !value;
-            return clicked ? !value : value;
+            var on = Draw("Toggle", position, content) ? !value : value;
+            drawn[drawn.Count - 1].on = on;
+            return on;
         }
     }
 }
