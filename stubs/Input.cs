@@ -5,10 +5,10 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Return, Escape, Space, E, Q, W,
+        Return, Escape, Space, E, Q, W,
         RightArrow, LeftArrow,
         RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt, RightCommand, LeftCommand,
-        Mouse0, Mouse1, Mouse2
+        Mouse0, Mouse1
     }
 
     public static class Input

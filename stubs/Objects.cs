@@ -250,7 +250,7 @@ namespace UnityEngine
 
     public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Application
     {

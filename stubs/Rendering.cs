@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public class Texture : Object
     {
@@ -116,7 +116,6 @@ namespace UnityEngine
     // An orthographic camera: the screen shows orthographicSize world units above and below its position.
     public class Camera : Component
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main { get { return Engine.FindAll<Camera>().FirstOrDefault(); } }
