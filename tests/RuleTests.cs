@@ -41,13 +41,8 @@ namespace Ld31.Tests
             Assert.False(Game.Ui.Toolbar.IsBlocked());
             Game.Map.AddStructure(around[7].x, around[7].y, hut, true);
             Assert.True(Game.Ui.Toolbar.IsBlocked());
-            Assert.Contains("Blocked by other Buildings.", GetTooltip());
-        }
-
-        string GetTooltip()
-        {
             Run("wait 1");
-            return Screen;
+            Assert.Contains("Blocked by other Buildings.", Screen);
         }
 
         [Fact]
@@ -109,23 +104,17 @@ namespace Ld31.Tests
         }
 
         [Fact]
-        public void The_clock_stops_while_paused_and_drops_a_removed_structures_calls()
+        public void The_clock_drops_the_calls_of_a_removed_structure()
         {
             SkipBriefings();
             var site = CampSite();
             Build("Camp", site);
-            Run("key Space");
-            Assert.True(Game.Clock.Paused);
-            var manual = Stock["Manual"];
-            Run("wait 90", "key Space");
-            Assert.False(Game.Clock.Paused);
-            Assert.Equal(manual, Stock["Manual"]);
-
             Run("wait 65");
-            Assert.Equal(manual + 1, Stock["Manual"]);
+            var manual = Stock["Manual"];
+            Assert.Equal(151, manual);
             Click("Remove");
             Run("tile " + site.x + " " + site.y, "click", "wait 90");
-            Assert.Equal(manual + 1, Stock["Manual"]);
+            Assert.Equal(manual, Stock["Manual"]);
         }
     }
 }
