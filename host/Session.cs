@@ -77,6 +77,9 @@ namespace Ld31.Host
             Set(key, false);
         }
 
+        // A GUI text without its rich-text colour tags
+        public static string Plain(string text) { return Regex.Replace(text, "</?color[^>]*>", ""); }
+
         // Each control that OnGUI drew in the last frame, then the sounds played since the last look
         void PrintScreen()
         {
@@ -85,7 +88,7 @@ namespace Ld31.Host
                 var r = control.rect;
                 var text = control.content.text + (control.content.image == null ? "" : " [" + control.content.image.name + "]")
                     + (string.IsNullOrEmpty(control.content.tooltip) ? "" : " (" + control.content.tooltip + ")") + (control.on ? " ON" : "");
-                output.WriteLine(control.kind + " " + (int)r.x + "," + (int)r.y + " " + (int)r.width + "x" + (int)r.height + ": " + Regex.Replace(text, "</?color[^>]*>", "").Replace("\n", " / "));
+                output.WriteLine(control.kind + " " + (int)r.x + "," + (int)r.y + " " + (int)r.width + "x" + (int)r.height + ": " + Plain(text).Replace("\n", " / "));
             }
             var played = Game.Audio.Source.played;
             output.WriteLine("Sounds: " + string.Join(", ", played.Select(clip => clip.name)));

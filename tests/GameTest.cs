@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Ld31.Host;
 using UnityEngine;
 using Xunit;
@@ -39,13 +38,13 @@ namespace Ld31.Tests
         protected IEnumerable<AudioClip> Sounds { get { return Game.Audio.Source.played; } }
 
         // All the text that OnGUI drew in the last frame
-        protected string Screen { get { return Regex.Replace(string.Join("\n", GUI.drawn.Select(control => control.content.text)), "</?color[^>]*>", ""); } }
+        protected string Screen { get { return Session.Plain(string.Join("\n", GUI.drawn.Select(control => control.content.text))); } }
 
         // The texts drawn on the monitor's row for a resource
         protected string[] Row(string resource)
         {
             var y = GUI.drawn.First(control => control.content.text == resource).rect.y;
-            return GUI.drawn.Where(control => control.rect.y == y).Select(control => Regex.Replace(control.content.text, "</?color[^>]*>", "")).ToArray();
+            return GUI.drawn.Where(control => control.rect.y == y).Select(control => Session.Plain(control.content.text)).ToArray();
         }
 
         protected void Run(params string[] lines)
@@ -85,8 +84,11 @@ namespace Ld31.Tests
 
         protected (int x, int y) Free(IEnumerable<(int x, int y)> tiles, SoilType soil)
         {
-            return tiles.First(t => At(t).Soil == (int)soil && !Game.Map.IsColliding(t.x, t.y) && Near(t, 1).All(n => !Game.Map.IsColliding(n.x, n.y)));
+            return tiles.First(t => At(t).Soil == (int)soil && IsClear(t));
         }
+
+        // No structure on the tile or around it
+        protected bool IsClear((int x, int y) tile) { return Near(tile, 1).Append(tile).All(n => !Game.Map.IsColliding(n.x, n.y)); }
 
         protected bool IsPlain((int x, int y) tile)
         {
@@ -96,9 +98,9 @@ namespace Ld31.Tests
         // A tile where a Camp can go, with free Dirt and Wood and a relic within its range
         protected (int x, int y) CampSite()
         {
-            return Tiles().First(t => IsPlain(t) && Near(t, 1).Append(t).All(n => !Game.Map.IsColliding(n.x, n.y))
+            return Tiles().First(t => IsPlain(t) && IsClear(t)
                 && Near(t, 4).Any(n => Game.Map.IsColliding(n.x, n.y) && Near(n, 1).All(m => !Game.Map.IsColliding(m.x, m.y)))
-                && new[] { SoilType.Dirt, SoilType.Wood }.All(soil => Near(t, 4).Any(n => At(n).Soil == (int)soil && Near(n, 1).Append(n).All(m => !Game.Map.IsColliding(m.x, m.y)))));
+                && new[] { SoilType.Dirt, SoilType.Wood }.All(soil => Near(t, 4).Any(n => At(n).Soil == (int)soil && IsClear(n))));
         }
 
         protected (int x, int y) Relic((int x, int y) camp) { return Near(camp, 4).First(n => Game.Map.IsColliding(n.x, n.y)); }

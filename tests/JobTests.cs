@@ -198,7 +198,7 @@ namespace Ld31.Tests
             Assert.False(Game.Ui.Selection.Contains(b));
             Assert.True(Game.Ui.Selection.Contains(a));
 
-            var empty = Tiles().First(t => !Near(t, 1).Append(t).Any(n => Game.Map.IsColliding(n.x, n.y)));
+            var empty = Tiles().First(IsClear);
             Run("tile " + empty.x + " " + empty.y, "click");
             Assert.Equal(0, Game.Ui.Selection.Count());
 
