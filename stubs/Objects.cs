@@ -75,7 +75,7 @@ namespace UnityEngine
             return component;
         }
 
-        public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(o => o.name == name && !o.destroyed); }
+        public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(o => o.name == name); }
     }
 
     public class Component : Object
@@ -132,7 +132,7 @@ namespace UnityEngine
 
         internal static void Added(Component component)
         {
-            if (!building && !component.gameObject.isPrefab && !component.gameObject.destroyed) Wake(component);
+            if (!building && !component.gameObject.isPrefab) Wake(component);
         }
 
         static void Wake(Component component)
@@ -189,7 +189,7 @@ namespace UnityEngine
 
         internal static List<Component> Components() { return objects.SelectMany(o => o.components).ToList(); }
 
-        internal static IEnumerable<T> FindAll<T>() { return objects.Where(o => !o.destroyed).SelectMany(o => o.components).OfType<T>(); }
+        internal static IEnumerable<T> FindAll<T>() { return objects.SelectMany(o => o.components).OfType<T>(); }
 
         // Runs one frame: Start where due, Update, one OnGUI pass, then the destroys and a level load asked for.
         public static void Frame(float deltaTime)
