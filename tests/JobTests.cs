@@ -20,7 +20,13 @@ namespace Ld31.Tests
             Assert.All(tiles.Where(t => t.Soil == (int)SoilType.Wood), t => Assert.InRange(t.MineralValue, 50, 200));
             Assert.All(tiles.Where(t => t.Soil == (int)SoilType.Iron), t => Assert.InRange(t.MineralValue, 600, 2400));
             Assert.Equal(48 * 4, Game.Map.GetComponent<MeshRenderer>().sharedMaterials[0].mainTexture.width);
-            Assert.NotNull(Game.Map.GetComponent<MeshFilter>().mesh);
+            // Both triangles of the ground and the fog quad turn their front, clockwise, to the camera, which looks along +z
+            foreach (var mesh in new[] { Game.Map.GetComponent<MeshFilter>().mesh, GameObject.Find("Fog").GetComponent<MeshFilter>().mesh })
+                for (int i = 0; i < mesh.triangles.Length; i += 3)
+                {
+                    Vector3 a = mesh.vertices[mesh.triangles[i]], b = mesh.vertices[mesh.triangles[i + 1]], c = mesh.vertices[mesh.triangles[i + 2]];
+                    Assert.True((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) < 0);
+                }
             Assert.Equal(48, FogTexture.width);
             Assert.Equal(new[] { "Cache", "Ruins", "X" }, Game.Map.AllStructures.Select(s => s.Name).Distinct().OrderBy(n => n));
             Assert.All(Game.Map.AllStructures, s => Assert.Equal(StructureType.PowerUp, s.Type));

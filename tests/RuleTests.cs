@@ -12,10 +12,13 @@ namespace Ld31.Tests
         {
             SkipBriefings();
             var site = CampSite();
-            Run("key W", "tile 0 " + site.y);
-            Assert.False(Game.Ui.Toolbar.CanBuildHere());
-            Run("tile 1 " + site.y);
+            // On the edge column a building is hemmed in by the map's end; the column beside it is on the map
+            var edge = Enumerable.Range(1, Game.Config.Height - 2).First(y => IsPlain((0, y)) && IsPlain((1, y)) && !Game.Map.IsColliding(1, y));
+            Run("key W", "tile 0 " + edge);
+            Assert.True(Game.Ui.Toolbar.CanBuildHere());
             Assert.True(Game.Ui.Toolbar.IsBlocked());
+            Run("tile 1 " + edge);
+            Assert.False(Game.Ui.Toolbar.IsBlocked());
             var dirt = Near(site, 4).First(t => At(t).Soil == (int)SoilType.Dirt);
             Run("tile " + dirt.x + " " + dirt.y);
             Assert.False(Game.Ui.Toolbar.CanBuildHere());

@@ -109,7 +109,7 @@ namespace Ld31
                 new Vector2(1, 1),
             };
 
-            int[] triangles = { 0, 1, 2, 2, 3, 1 };
+            int[] triangles = { 0, 2, 1, 2, 3, 1 };
 
             Mesh mesh = new Mesh();
             mesh.vertices = vertices;

@@ -181,7 +181,7 @@ namespace Ld31 {
 
 			};
 
-			int[] triangles = { 0, 1, 2, 2, 3, 1 };
+			int[] triangles = { 0, 2, 1, 2, 3, 1 };
 
 			Mesh mesh = new Mesh();
 			mesh.vertices = vertices;
@@ -198,7 +198,7 @@ namespace Ld31 {
 		}
 
 		public bool IsOnMap(int x, int y) {
-			return x > 0 && x < Game.Config.Width && y > 0 && y < Game.Config.Height;
+			return x >= 0 && x < Game.Config.Width && y >= 0 && y < Game.Config.Height;
 		}
 
 		public void RemoveStructure(int posX, int posY)
