@@ -98,7 +98,7 @@ namespace Ld31
 			{
 				Game.Economy.Inventory[resource.Key] -= resource.Value;
 			}
-			if( (int)Type == (int)StructureType.Mine )
+			if( Type == StructureType.Mine )
 			{
 				Game.Map.Data[x,y].MineralValue--;
 				if (Game.Map.Data[x,y].MineralValue <= 0 ) {
