@@ -61,31 +61,31 @@ namespace Ld31 {
 					alpha = map * (gamma + beta);
 
 					if (alpha > 10) {
-						data[x,y].Soil = raresample.Next() + 8;
+						data[x,y].Soil = raresample.Next() + (int)SoilType.Iron;
  					} else if (alpha < 5 && gamma < 2) {
- 						data[x,y].Soil = 2;
+ 						data[x,y].Soil = (int)SoilType.Water;
  					} else if (alpha < 6 && beta > 3 && beta < 5) {
- 						data[x,y].Soil = 3;
+ 						data[x,y].Soil = (int)SoilType.Dirt;
  					} else if (alpha > 5 && gamma < 3) {
- 						data[x,y].Soil = 1;
+ 						data[x,y].Soil = (int)SoilType.Grass;
  					} else {
 						data[x,y].Soil = commonsample.Next();
  					}
 
 					if (alpha < 3 && beta > 3 && beta < 5) {
- 						data[x,y].Soil = raresample.Next() + 5;
+ 						data[x,y].Soil = raresample.Next() + (int)SoilType.Pepples;
 					}
 
 
-					if(data[x,y].Soil == 8)  {
+					if(data[x,y].Soil == (int)SoilType.Iron)  {
 						data[x,y].MineralValue = RandFuncs.RndRange(600,2400);
 					}
 
-					if (data[x,y].Soil == 10){
+					if (data[x,y].Soil == (int)SoilType.Wood){
 						data[x,y].MineralValue = RandFuncs.RndRange(50,200);
 					}
 
-					if (data[x,y].Soil == 9){
+					if (data[x,y].Soil == (int)SoilType.Stone){
 						data[x,y].MineralValue = RandFuncs.RndRange(200,800);
 					}
 				}
@@ -307,7 +307,7 @@ namespace Ld31 {
 				var x = UnityEngine.Random.Range(0, Game.Config.Width);
 				var y = UnityEngine.Random.Range(0, Game.Config.Height);
 
-				if (new int[]{1,2,3,8,9,10}.Contains(Data[x,y].Soil)) {
+				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
 				var target = AddStructure(x, y, PowerUpRuinsTemplate, true);
@@ -318,7 +318,7 @@ namespace Ld31 {
 				var x = UnityEngine.Random.Range(0, Game.Config.Width);
 				var y = UnityEngine.Random.Range(0, Game.Config.Height);
 
-				if (new int[]{1,2,3,8,9,10}.Contains(Data[x,y].Soil)) {
+				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
 				var target = AddStructure(x, y, PowerUpCacheTemplate, true);
@@ -329,7 +329,7 @@ namespace Ld31 {
 				var x = UnityEngine.Random.Range(0, Game.Config.Width);
 				var y = UnityEngine.Random.Range(0, Game.Config.Height);
 
-				if (new int[]{1,2,3,8,9,10}.Contains(Data[x,y].Soil)) {
+				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
 				var target = AddStructure(x, y, PowerUpXTemplate, true);
