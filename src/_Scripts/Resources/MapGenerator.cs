@@ -310,7 +310,7 @@ namespace Ld31 {
 				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
-				var target = AddStructure(x, y, PowerUpRuinsTemplate, true);
+				AddStructure(x, y, PowerUpRuinsTemplate, true);
 			}
 
 			for (int i = 0; i < 9; i++)
@@ -321,7 +321,7 @@ namespace Ld31 {
 				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
-				var target = AddStructure(x, y, PowerUpCacheTemplate, true);
+				AddStructure(x, y, PowerUpCacheTemplate, true);
 			}
 
 			for (int i = 0; i < 9; i++)
@@ -332,7 +332,7 @@ namespace Ld31 {
 				if (new int[]{(int)SoilType.Grass, (int)SoilType.Water, (int)SoilType.Dirt, (int)SoilType.Iron, (int)SoilType.Stone, (int)SoilType.Wood}.Contains(Data[x,y].Soil)) {
 					continue;
 				}
-				var target = AddStructure(x, y, PowerUpXTemplate, true);
+				AddStructure(x, y, PowerUpXTemplate, true);
 			}
 		}
 	}
