@@ -338,7 +338,7 @@ namespace Ld31
                 GUI.Label(new Rect(X, Y - IconResolution, 500, 32), "> LMB to execute, ESC or RMB to deselect tool");
             }
             GUI.skin = Game.Config.SkinSmall;
-            GUI.TextArea(new Rect(X + tools.Count * (IconPadding + IconResolution), Y - 4, 400, 64), string.Empty + GetToolName() + ": " + GetNote());
+            GUI.TextArea(new Rect(X + tools.Count * (IconPadding + IconResolution), Y - 4, 400, 64), GetToolName() + ": " + GetNote());
         }
 
         string GetNote()

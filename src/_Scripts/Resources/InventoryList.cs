@@ -53,7 +53,7 @@ namespace Ld31 {
 			GUI.Label (new Rect(xA, lastYPos, wA, h), "");
 			GUI.Label (new Rect(xB, lastYPos, wA, h), "Supply");
 			GUI.Label (new Rect(xC + 8, lastYPos, wA, h), "ROC");
-			GUI.Label (new Rect(xD + 8, lastYPos, wE, h), ""+Game.Ui.Toolbar.GetToolName()+"");
+			GUI.Label (new Rect(xD + 8, lastYPos, wE, h), Game.Ui.Toolbar.GetToolName());
 
 			lastYPos += hDis + 4;
 			foreach (KeyValuePair<string, int> item in Game.Economy.Inventory) {
